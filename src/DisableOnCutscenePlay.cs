@@ -1,0 +1,47 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/Cutscenes/Deactivate on Play Cutscene")]
+public class DisableOnCutscenePlay : MonoBehaviour
+{
+	MonoBehaviour[] _behaviours;
+	Collider[] _colliders;
+	// Use this for initialization
+	void Start () 
+	{
+		// Collected once on Start, so children added later are not toggled.
+		_behaviours = GetComponentsInChildren<MonoBehaviour>();
+		_colliders = GetComponentsInChildren<Collider>();
+		
+		// Needs GamePlayLevel.instance to exist before Start, or this throws.
+		GamePlayLevel.instance.CutsceneStarted += OnCutSceneStart;
+		GamePlayLevel.instance.CutsceneEnded += OnCutsceneEnd;
+	}
+	
+	void OnDestroy()
+	{
+		// The level may already be gone during scene teardown.
+		if( GamePlayLevel.instance )
+		{
+			GamePlayLevel.instance.CutsceneStarted -= OnCutSceneStart;
+			GamePlayLevel.instance.CutsceneEnded -= OnCutsceneEnd;
+		}
+	}
+	
+	void OnCutSceneStart()
+	{
+		// This also disables this component itself, which still receives the end event because it
+		// is a delegate.
+		foreach(MonoBehaviour b in _behaviours)
+			b.enabled = false;
+		foreach(Collider c in _colliders)
+			c.enabled = false;
+	}
+	
+	void OnCutsceneEnd()
+	{
+		foreach(MonoBehaviour b in _behaviours)
+			b.enabled = true;
+		foreach(Collider c in _colliders)
+			c.enabled = true;		
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class SendDamageInfo {
+	public string boneToAttach;
+	public SendDamage sendDamage;
+}
