@@ -1,0 +1,10 @@
+/// <summary>
+/// Which cutscene speech balloon to spawn.
+/// </summary>
+public enum BalloonType
+{
+	bigNormal,
+	bigAngry,
+	smallNormal,
+	smallAngry
+}
