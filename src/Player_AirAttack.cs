@@ -9,7 +9,7 @@ public class Player_AirAttack : MonoBehaviour
 	public float acceleration = 1;
 	public SendDamage airAttackHitbox;
 
-	private HandleDamage _playersHandleDamage;
+	private HandleDamage[] _playersHandleDamages;
 	private TwoDPhysicsMotor_Seeking _seekingMotor;
 	private Transform _transform;
 
@@ -17,7 +17,8 @@ public class Player_AirAttack : MonoBehaviour
 	void Start () 
 	{
 		_transform = transform;
-		_playersHandleDamage = GetComponent<HandleDamage>();
+		// The player's own hit areas sit on its mesh bones, so all of them are left out.
+		_playersHandleDamages = GetComponentsInChildren<HandleDamage>();
 		_seekingMotor = GetComponent<TwoDPhysicsMotor_Seeking>();
 		airAttackHitbox.HitSomeone += HitEnemy;
 	}
@@ -29,7 +30,7 @@ public class Player_AirAttack : MonoBehaviour
 		var hits = Physics.OverlapSphere(transform.position, range);
 		var candidates = hits
 				.Select(collision => collision.GetComponent<HandleDamage>())
-				.Where(handleDamage => handleDamage != null && handleDamage != _playersHandleDamage)
+				.Where(handleDamage => handleDamage != null && !_playersHandleDamages.Contains(handleDamage))
 				.ToArray();
 		if(candidates.Length == 0)
 			return;

@@ -34,6 +34,9 @@ public class ProjectileController : MonoBehaviour
 	
 	public void AttachToObject(Transform t, Vector3 positionOffset)
 	{
+		// Held again: a pooled projectile thrown before rides the hand from rest, as a new one does.
+		_rigidbody.isKinematic = true;
+		_rigidbody.velocity = Vector3.zero;
 		_transform.parent = t;
 		_transform.localPosition = positionOffset;
 	}

@@ -31,6 +31,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // The old world ends as a quitting player's does: its objects get OnDisable and OnDestroy.
+            foreach (var go in objects.ToArray()) if (!go.destroyed && !go.isPrefab && go.transform.p is null) Kill(go);
             foreach (var go in objects)
             {
                 go.destroyed = true;
@@ -105,12 +107,14 @@ namespace UnityEngine
             else Wake(b.made);
         }
 
+        // The project's script execution order (a project setting the host gives): lower numbers wake first.
+        public static readonly Dictionary<Type, int> executionOrder = new();
+
         static void Wake(List<GameObject> made)
         {
             made.ForEach(g => g.pending = false);
-            foreach (var go in made)
-                foreach (var c in go.components.ToArray())
-                    if (!go.destroyed && go.activeInHierarchy && c is not Transform) Awaken(c);
+            foreach (var c in made.SelectMany(g => g.components.ToArray()).OrderBy(c => executionOrder.GetValueOrDefault(c.GetType())).ToList())
+                if (!c.go.destroyed && c.go.activeInHierarchy && c is not Transform) Awaken(c);
         }
 
         public static void Frame()
