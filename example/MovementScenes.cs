@@ -18,7 +18,6 @@ public static class MovementScenes
     {
         var level = Scenes.Level1<GamePlayLevel>();
         level.openingCutscene = null;
-        if (!level.mainCamera.GetComponent<DRAVOLINBloom>()) Presentation.Bloom(level.mainCamera); // self-esteem shows on it
         GameObject.Find("Player").transform.position = spawn;
     }
 

@@ -22,7 +22,8 @@ public static class Player
         }
         mesh.gameObject.AddComponent<SnapToGround>();
         mesh.meshToSpawn = Model();
-        mesh.handleDamageCollisionInfos = new[] { new CollisionInfo { boneToAttach = "Hips", size = new Vector3(0.5f, 1.5f, 0.5f), layer = 1 << Build.Player } };
+        // The hurt box reaches past the body in depth, so a thrown projectile meets it before the body (which counts as level).
+        mesh.handleDamageCollisionInfos = new[] { new CollisionInfo { boneToAttach = "Hips", size = new Vector3(0.5f, 1.5f, 1f), layer = 1 << Build.Player } };
         mesh.sendDamageCollisionInfos = new[]
         {
             new SendDamageCollisionInfo { boneToAttach = "bone_Foot_R", layer = 1 << Build.PlayerAttack, size = new Vector3(0.6f, 0.6f, 0.6f), damage = 10, force = 6 },
@@ -113,8 +114,21 @@ public static class Player
         go.AddComponent<CrouchCharacter>();
         go.AddComponent<Teleport>();
         go.AddComponent<SelfEsteem>().startingSelfEsteem = 50f;
+        go.AddComponent<OnFireEffect>().OnFireEffectPrefab = Trail("OnFire");
+        go.AddComponent<SprintingEffect>().sprintingEffectPrefab = Trail("Sprint");
+        go.GetComponent<SprintingEffect>().sprintingEffectPrefab.AddComponent<RotateDrivenBySpeed>();
         go.AddComponent<JeeringSpotManager>().jeeringSpots = new[] { -2f, 2f, -3.5f, 3.5f }
             .Select(x => new JeeringSpotManager.JeeringSpot { xPosition = x }).ToArray();
+        return go;
+    }
+
+    /// <summary>A trail effect prefab the self-esteem events switch on.</summary>
+    static GameObject Trail(string name)
+    {
+        var go = Build.Go(name);
+        var trail = Build.Add<TrailRenderer>("Trail", go.transform);
+        trail.sharedMaterial = new Material((Shader)null);
+        trail.sharedMaterial.SetColor("_TintColor", new Color(1f, 0.5f, 0f, 0.8f));
         return go;
     }
 
