@@ -115,9 +115,11 @@ public class CombatTests
     public void C5_DepressionZoomsInAndMashingRecovers()
     {
         Fights();
-        World.Run("10");
+        World.Run("10", "5 Fire1");
         Esteem.LoseSelfEsteemCombat(60);
-        World.Run("140");
+        World.Run("5");
+        Assert.Equal("DepressedAirMovement", Moving(Player.transform));
+        World.Run("200");
         Assert.Equal("DepressedMovement", Moving(Player.transform));
         Assert.Equal(20f, Camera.main.GetComponent<GameCamera>().gamePlayCameraFoV);
         Assert.Contains("Mash!", Labels);
