@@ -114,7 +114,7 @@ public class LevelFlowTests
         World.Load("Loading");
         World.Run("40");
         Assert.Equal(0f, Fader.instance.widget.alpha);
-        Assert.True(Game.instance.GetComponents<AudioSource>().Any(a => a.isPlaying && a.clip.name == "Loading Music"));
+        Assert.Contains(Game.instance.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "Loading Music");
     }
 
     [Fact]

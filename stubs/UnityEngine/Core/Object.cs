@@ -148,7 +148,7 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in dict) n[CopyValue(e.Key, map)] = CopyValue(e.Value, map);
                 return n;
             }
-            if (!t.IsSerializable || (t.Namespace ?? "").StartsWith("System")) return v;
+            if (!t.IsDefined(typeof(SerializableAttribute), false) || (t.Namespace ?? "").StartsWith("System")) return v;
             var o = RuntimeHelpers.GetUninitializedObject(t);
             map[v] = o;
             CopyFields(v, o, t, map);
