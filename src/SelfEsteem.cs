@@ -176,11 +176,11 @@ public class SelfEsteem : MonoBehaviour
 			_loseSelfEsteemBullyingCache += amount;
 			
 			// Small hits build up until their total passes minSelfEsteemChange and then apply all
-			// at once. The HUD shows only the last amount, not the total.
+			// at once; the HUD shows that total.
 			if(_loseSelfEsteemBullyingCache > minSelfEsteemChange)
 			{
 				value -= _loseSelfEsteemBullyingCache;
-				_hud.ShowSelfEsteemLossBullying(amount);
+				_hud.ShowSelfEsteemLossBullying(_loseSelfEsteemBullyingCache);
 				_loseSelfEsteemBullyingCache = 0;
 			}
 		}

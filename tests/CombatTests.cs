@@ -180,6 +180,7 @@ public class CombatTests
         Assert.Equal(50f, Esteem.value);
         Esteem.LoseSelfEsteemBullying(3);
         Assert.Equal(44f, Esteem.value);
+        Assert.Equal("-6 bullied", World.Find<SelfEsteemHuD>().changeLabel.text);
         Esteem.value = 150;
         Assert.Equal(100f, Esteem.value);
         Esteem.LoseSelfEsteemCombat(120);
