@@ -32,10 +32,12 @@ public static class Build
         return box;
     }
 
-    /// <summary>A blank placeholder clip with a name and a length.</summary>
-    public static AnimationClip Clip(string name, float length = 1f)
+    /// <summary>A blank placeholder clip with a name and a length, added to the Animation.</summary>
+    public static AnimationClip Clip(Animation animation, string name, float length = 1f, WrapMode mode = WrapMode.Default)
     {
-        return new AnimationClip(name, length);
+        var clip = new AnimationClip(name, length, mode);
+        animation.AddClip(clip, name);
+        return clip;
     }
 
     public static AudioClip Music(string name)

@@ -116,9 +116,7 @@ public static class Enemies
     /// <summary>A blank placeholder clip added to the enemy's Animation.</summary>
     static AnimationClip Clip(GameObject enemy, string name, float length, WrapMode mode = WrapMode.Once)
     {
-        var clip = new AnimationClip(name, length, mode);
-        enemy.GetComponentInChildren<Animation>().AddClip(clip, name);
-        return clip;
+        return Build.Clip(enemy.GetComponentInChildren<Animation>(), name, length, mode);
     }
 
     static Transform Model()

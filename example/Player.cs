@@ -13,13 +13,7 @@ public static class Player
         var mesh = Build.Add<MeshSpawner>("Mesh", go.transform);
         var anim = mesh.gameObject.AddComponent<Animation>();
         anim.wrapMode = WrapMode.Loop;
-        AnimationClip C(string name, float length = 1f, bool once = true)
-        {
-            var c = Build.Clip(name, length);
-            if (once) c.wrapMode = WrapMode.Once;
-            anim.AddClip(c, name);
-            return c;
-        }
+        AnimationClip C(string name, float length = 1f, bool once = true) => Build.Clip(anim, name, length, once ? WrapMode.Once : WrapMode.Default);
         mesh.gameObject.AddComponent<SnapToGround>();
         mesh.meshToSpawn = Model();
         // The hurt box reaches past the body in depth, so a thrown projectile meets it before the body (which counts as level).

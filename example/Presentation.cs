@@ -10,14 +10,13 @@ using WellFired;
 
 public static class Presentation
 {
-    /// <summary>Bloom and weather on a camera, with one bloom setting for each emotion state.</summary>
-    public static DRAVOLINBloom Bloom(Camera cam, bool weather = false)
+    /// <summary>Bloom on a camera, with one bloom setting for each emotion state.</summary>
+    public static DRAVOLINBloom Bloom(Camera cam)
     {
         var bloom = cam.gameObject.GetOrSpawnComponent<DRAVOLINBloom>();
         cam.gameObject.GetOrSpawnComponent<DRAVOLINBloomFinalBlit>();
         bloom.fastBloomShader = Shader.Find("FastBloom");
         bloom.rainShader = Shader.Find("Rain");
-        bloom.useWeather = weather;
         bloom.bloomDepressed = new[] { new BloomSettings { threshhold = 0.2f, intensity = 0.4f, intensityAlpha = 0.2f, blurSizeX = 0.5f, blurSizeY = 0.5f } };
         bloom.bloomNeutral = new[] { new BloomSettings() };
         bloom.bloomOnFire = new[] { new BloomSettings { threshhold = 1f, intensity = 2f, intensityAlpha = 1f, blurSizeX = 2f, blurSizeY = 2f } };
@@ -30,7 +29,7 @@ public static class Presentation
         level.openingCutscene = null;
         var cam = level.mainCamera;
         cam.name = "MainCamera";
-        Bloom(cam, true);
+        cam.GetComponent<DRAVOLINBloom>().useWeather = true;
         var player = GameObject.Find("Player");
         var bySpeed = player.GetComponent<AnimationBlendBySpeed>();
         bySpeed.walkSpeed = 2f;
@@ -93,16 +92,13 @@ public static class Presentation
 
         // V5: a cue that overrides the idle and blends the slope clips in, as a character's controller
         // would; a flag whose wave fires an AnimEvent.
-        var bored = Build.Clip("idleBored");
-        player.GetComponentInChildren<Animation>().AddClip(bored, bored.name);
+        var bored = Build.Clip(player.GetComponentInChildren<Animation>(), "idleBored");
         var bySlope = player.GetComponent<AnimationBlendBySlope>();
         var animCue = Build.Add<USSequencer>("AnimCue");
         animCue.Duration = 0.1f;
         animCue.AddEvent(0f, bySpeed, "OverrideIdle", bored).AddEvent(0f, bySlope, "set_facing", 0.75f).AddEvent(0f, bySlope, "Activate");
         var flag = Build.Go("Flag", null, new Vector3(3, 0, 0), typeof(Animation), typeof(AnimEvent));
-        var wave = Build.Clip("wave", 1f);
-        wave.wrapMode = WrapMode.Loop;
-        flag.animation.AddClip(wave, "wave");
+        var wave = Build.Clip(flag.animation, "wave", 1f, WrapMode.Loop);
         flag.animation.clip = wave;
         var animEvent = flag.GetComponent<AnimEvent>();
         animEvent.animationClip = wave;

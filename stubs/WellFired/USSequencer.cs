@@ -48,6 +48,7 @@ namespace WellFired
 
         public void Play()
         {
+            events = events.OrderBy(e => e.fireTime).ToList();
             if (RunningTime >= Duration)
             {
                 RunningTime = 0f;
@@ -66,10 +67,9 @@ namespace WellFired
             if (!IsPlaying)
                 return;
             float time = Mathf.Min(RunningTime + Time.deltaTime, Duration);
-            List<TimedEvent> ordered = events.OrderBy(e => e.fireTime).ToList();
-            while (_next < ordered.Count && ordered[_next].fireTime <= time)
+            while (_next < events.Count && events[_next].fireTime <= time)
             {
-                TimedEvent e = ordered[_next++];
+                TimedEvent e = events[_next++];
                 RunningTime = e.fireTime;
                 Fire(e);
                 // An event that paused the timeline holds it at the event's time.

@@ -32,7 +32,7 @@ namespace UnityEngine
         public static void Reset()
         {
             // The old world ends as a quitting player's does: its objects get OnDisable and OnDestroy.
-            foreach (var go in objects.ToArray()) if (!go.destroyed && !go.isPrefab && go.transform.p is null) Kill(go);
+            KillRoots(false);
             foreach (var go in objects)
             {
                 go.destroyed = true;
@@ -85,10 +85,16 @@ namespace UnityEngine
             return false;
         }
 
-        static void Load(int index)
+        // Destroys every live root object (with its hierarchy), except those kept by DontDestroyOnLoad if asked.
+        static void KillRoots(bool spareKept)
         {
             foreach (var go in objects.ToArray())
-                if (!go.destroyed && !go.isPrefab && go.transform.p is null && !go.keep) Kill(go);
+                if (!go.destroyed && !go.isPrefab && go.transform.p is null && !(spareKept && go.keep)) Kill(go);
+        }
+
+        static void Load(int index)
+        {
+            KillRoots(true);
             Application.loadedLevel = index;
             Application.loadedLevelName = scenes[index].name;
             Build(false, scenes[index].build);

@@ -91,7 +91,7 @@ namespace UnityEngine
         public Animation animation => GetComponent<Animation>();
         public AudioSource audio => GetComponent<AudioSource>();
 
-        static IEnumerable<GameObject> Live() => Live<Transform>().Select(t => t.gameObject);
+        internal static IEnumerable<GameObject> Live() => Live<Transform>().Select(t => t.gameObject);
         public static GameObject Find(string name) => Live().FirstOrDefault(g => g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Live().FirstOrDefault(g => g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Live().Where(g => g.tag == tag).ToArray();

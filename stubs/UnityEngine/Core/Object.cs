@@ -47,7 +47,7 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object[] FindObjectsOfType(Type type) => type == typeof(GameObject)
-            ? Live<Transform>().Select(t => t.gameObject).ToArray<Object>()
+            ? GameObject.Live().ToArray<Object>()
             : Live<Component>().Where(type.IsInstanceOfType).ToArray<Object>();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 
