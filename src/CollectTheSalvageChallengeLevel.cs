@@ -32,6 +32,7 @@ public class CollectTheSalvageChallengeLevel : GamePlayLevel
             }
         }
 
+        PlayGo();
         NotifyGamePlayStarted();
     }
 
@@ -43,7 +44,7 @@ public class CollectTheSalvageChallengeLevel : GamePlayLevel
 
         if (SelfEsteemHudPrefab && !_selfEsteemHuD)
         {
-            _selfEsteemHuD = Instantiate(selfEsteemHud) as SelfEsteemHuD;
+            _selfEsteemHuD = Instantiate(SelfEsteemHudPrefab) as SelfEsteemHuD;
         }
 
         if (collectTheSalvageUiPrefab)
@@ -104,9 +105,13 @@ public class CollectTheSalvageChallengeLevel : GamePlayLevel
 
             if (failCutscene && Game.instance.isGamePlayingCutscenes)
             {
-                // On failure without cutscenes, nothing further happens here.
+                failCutscene.PlaybackFinished += OnFinishFailCutscene;
                 NotifyEnterCutscene();
                 failCutscene.Play();
+            }
+            else
+            {
+                OnFinishFailCutscene(null);
             }
         }
     }

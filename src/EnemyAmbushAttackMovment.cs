@@ -67,6 +67,14 @@ public class EnemyAmbushAttackMovment : MovementState
 		_animation.CrossFade(_ambushAttackAnimName, ambushAttackAnimEnterTime, PlayMode.StopAll);
 	}
 	
+	public override void ExitState()
+	{
+		for(int i = 0; i < _handleDamages.Length; i++)
+		{
+			_handleDamages[i].TookDamage -= HandleDamage;
+		}
+	}
+	
 	public override void FixedUpdateState()
 	{
 		_timer += Time.deltaTime;

@@ -25,7 +25,7 @@ public class KeepThePizzaHotChallengeLevel : GamePlayLevel
     }
 
     /// <summary>
-    /// Same as the base sequence but without PlayGo, timer activation or the self-esteem HUD show.
+    /// Same as the base sequence but without timer activation or the self-esteem HUD show.
     /// </summary>
     protected override IEnumerator OpeningSequence()
     {
@@ -48,6 +48,7 @@ public class KeepThePizzaHotChallengeLevel : GamePlayLevel
             Debug.LogWarning("Eerily quiet level detected. You should probably assign an audioclip to the level");
         }
         
+        PlayGo();
         NotifyGamePlayStarted();
     }
 

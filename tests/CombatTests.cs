@@ -59,7 +59,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void C1_C10_AmbushKnocksThePlayerDown()
+    public void C1_C10_AmbushKnocksThePlayerDownAndAHitAfterItIsHandledOnce()
     {
         var enemies = Fights();
         Go(90);
@@ -67,6 +67,12 @@ public class CombatTests
         Assert.Contains("EnemyAmbushAttackState", Watch(10, enemies["Ambush"]));
         var player = Watch(260, Player.GetComponent<MovementStateMachine>());
         Assert.Equal(new[] { "FallingOverMovement", "UnconsciousMovement", "GettingUpMovement", "GroundMovement" }, player.Skip(1));
+        // A hit after the ambush is handled once: one shove (about 0.4 m), not two (1.7 m).
+        var enemy = enemies["Ambush"];
+        float x = enemy.transform.position.x;
+        enemy.GetComponentInChildren<HandleDamage>().Damage(new DamageInfo(1, 5, Vector3.right, enemy.transform.position, false));
+        World.Run("20");
+        Assert.InRange(enemy.transform.position.x - x, 0.2f, 1f);
     }
 
     [Fact]

@@ -240,6 +240,7 @@ public class GameplayFlowTests
     {
         var level = (KeepThePizzaHotChallengeLevel)Playing("KeepThePizzaHot");
         var pizza = level.keepThePizzaHotMechanic;
+        Assert.True(level.flashingArrow.isShowing);
         float t = pizza.temperature;
         World.Run("60");
         Assert.InRange(t - pizza.temperature, 9f, 11f);
@@ -261,13 +262,23 @@ public class GameplayFlowTests
     }
 
     [Fact]
-    public void L15_SalvagePickupsSucceedAndWrapToFrontEnd()
+    public void L15_SalvageFailReloadsThenPickupsSucceedAndWrapToFrontEnd()
     {
         var level = (CollectTheSalvageChallengeLevel)Playing("CollectTheSalvage");
+        Assert.Single(Object.FindObjectsOfType<SelfEsteemHuD>());
+        Assert.True(level.flashingArrow.isShowing);
+        Assert.True(GameObject.Find("ArrowUp").GetComponent<FlashingArrowTrigger>().isEnabled);
+        World.Run("30 right", "call Level NotifySalvagePickupCollected");
         level.LevelEnded();
         Assert.True(level.failCutscene.IsPlaying);
-        World.Run("call Level NotifySalvagePickupCollected", "call Level NotifySalvagePickupCollected", "10");
+        World.Run("120");
+        Assert.NotSame(level, GamePlayLevel.instance);
+        level = (CollectTheSalvageChallengeLevel)GamePlayLevel.instance;
+        Assert.Equal(0, level.currentSalvagePickups);
+        Assert.Equal(0f, GameObject.Find("Player").transform.position.x, 1);
+        World.Run("60 right", "call Level NotifySalvagePickupCollected", "call Level NotifySalvagePickupCollected", "10");
         Assert.Equal(2, level.currentSalvagePickups);
+        Assert.True(GameObject.Find("Player").transform.position.x < -1f);
         World.Run("call Level NotifySalvagePickupCollected", "100");
         Assert.Equal("FrontEnd", Application.loadedLevelName);
     }
