@@ -61,6 +61,7 @@ public static class Enemies
                 size = new Vector3(0.5f, 0.5f, 1f), damage = 10, force = 5 } };
             // The attack trigger lies along the mesh's local z, the facing; the chase state sets its width.
             var touch = Build.Add<BoxCollider>("AttackTrigger", mesh.transform, new Vector3(0, 1, 0));
+            touch.transform.localRotation = Quaternion.identity;
             touch.size = new Vector3(0.5f, 1.5f, 1.5f);
             touch.isTrigger = true;
             touch.gameObject.layer = Build.ByPlayer;

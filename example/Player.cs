@@ -143,7 +143,7 @@ public static class Player
     }
 }
 
-/// <summary>Stands in for a clip's root curve: moves the bone by rise over riseTime while the clip plays.</summary>
+/// <summary>Stands in for a clip's root curve: moves the bone by rise over riseTime while the clip plays, by its weight.</summary>
 public class RootCurve : MonoBehaviour
 {
     public string clip;
@@ -156,6 +156,6 @@ public class RootCurve : MonoBehaviour
     void Update()
     {
         var s = _animation[clip];
-        transform.localPosition = s.enabled ? rise * Mathf.Clamp01(s.time / riseTime) : Vector3.zero;
+        transform.localPosition = s.enabled ? rise * Mathf.Clamp01(s.time / riseTime) * s.weight : Vector3.zero;
     }
 }

@@ -174,7 +174,7 @@ public class Readout : MonoBehaviour
         var seq = GameObject.Find("ShowCutscene").GetComponent<USSequencer>();
         var gate = GameObject.Find("Gate");
         var balloons = FindObjectsOfType<CutsceneSpeechBalloon>().Select(b => b.GetComponentInChildren<UILabel>().text + " " + b.transform.localPosition);
-        Debug.Log("cutscene " + (seq.IsPlaying ? "playing" : "held") + " t" + F(seq.RunningTime) + "  gate collider " + gate.collider.enabled
+        Debug.Log("cutscene " + (seq.IsPlaying ? "playing" : seq.RunningTime >= seq.Duration ? "ended" : "held") + " t" + F(seq.RunningTime) + "  gate collider " + gate.collider.enabled
             + " trigger event " + gate.GetComponent<TriggerEvent>().enabled + "  balloons [" + string.Join(" | ", balloons) + "]  head "
             + P("HeadSprite") + "  panel " + P("PanelSprite") + " " + GameObject.Find("PanelSprite").GetComponent<UISprite>().color);
     }

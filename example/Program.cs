@@ -46,6 +46,7 @@ public static class Program
         {
             if (step[0] == "click") { Find(step[1]).SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver); continue; }
             if (step[0] == "call") { Call(Find(step[1]), step[2], step.Skip(3).ToArray()); continue; }
+            if (step[0] == "set") { Set(Find(step[1]), step[2], step[3]); continue; }
             int frames = int.Parse(step[0]);
             var held = new HashSet<string>(step.Skip(1));
             for (int f = 0; f < frames; f++)
@@ -87,6 +88,19 @@ public static class Program
                 return m.Invoke(c, args.Select((a, k) => Parse(a, ps[k].ParameterType)).ToArray());
             }
         throw new ArgumentException("no method " + method + " on " + go.name);
+    }
+
+    /// <summary>Sets a public field or property of a component on the object, as a click on a widget would.</summary>
+    public static void Set(GameObject go, string member, string value)
+    {
+        foreach (var c in go.GetComponents<Component>())
+        {
+            var f = c.GetType().GetField(member);
+            if (f != null) { f.SetValue(c, Parse(value, f.FieldType)); return; }
+            var p = c.GetType().GetProperty(member);
+            if (p != null && p.CanWrite) { p.SetValue(c, Parse(value, p.PropertyType)); return; }
+        }
+        throw new ArgumentException("no member " + member + " on " + go.name);
     }
 
     static object Parse(string a, Type t)

@@ -84,7 +84,7 @@ public class CombatTests
         Assert.Contains("athletic!", Labels);
         Fights();
         Go(36);
-        World.Run("48 left", "20 left Fire2", "10");
+        World.Run("52 left", "20 left Fire2", "10");
         Assert.Equal(51f, Esteem.value);
         Assert.Contains("+1 combat", Labels);
     }
@@ -150,15 +150,26 @@ public class CombatTests
         Assert.Equal("EnemyPatrolState", seen.Last());
     }
 
-    [Fact]
-    public void C7_MeleeAttacksJeersAndChasesAgain()
+    /// <summary>Fights, the player at 38, the melee enemy chasing it; frames run (holding a key) until it attacks.</summary>
+    static EnemyStateMachine MeleeAttacks(string held, out float distance)
     {
-        var enemies = Fights();
+        var melee = Fights()["Melee"];
         Go(38);
         World.Run("10 left");
-        var seen = Watch(200, enemies["Melee"]);
-        Assert.Equal(new[] { "EnemyMeleeChaseState", "EnemyMeleeAttackState", "EnemyJeeringState", "EnemyMeleeChaseState" }, seen.Take(4));
+        for (int i = 0; i < 200 && !(melee.currentState is EnemyMeleeAttackState); i++) World.Run("1 " + held);
+        distance = Mathf.Abs(melee.transform.position.x - Player.transform.position.x);
+        return melee;
+    }
+
+    [Fact]
+    public void C7_MeleeAttacksFartherWhenClosingFasterJeersAndChasesAgain()
+    {
+        var melee = MeleeAttacks("", out float still);
+        World.Run("20");
         Assert.Equal(40f, Esteem.value);
+        Assert.Equal(new[] { "EnemyMeleeAttackState", "EnemyJeeringState", "EnemyMeleeChaseState" }, Watch(150, melee).Take(3));
+        MeleeAttacks("left", out float closing);
+        Assert.True(closing > still + 0.4f, still + " m standing, " + closing + " m running at it");
     }
 
     [Fact]
@@ -235,19 +246,5 @@ public class CombatTests
         b.position = new Vector3(50, 0, 0);
         Assert.Equal(50f, spots.SafeJeeringSpot(b, region, out balloonB).x);
         Assert.False(balloonB);
-    }
-
-    [Fact]
-    public void MeleeTrigger_WidensWithClosingSpeed()
-    {
-        var enemies = Fights();
-        var box = enemies["Melee"].GetComponentInChildren<CollideWithPlayer>().GetComponent<BoxCollider>();
-        Go(38);
-        World.Run("5 left", "5");
-        float closing = Mathf.Abs(enemies["Melee"].rigidbody.velocity.x - Player.rigidbody.velocity.x);
-        World.Run("1");
-        Assert.InRange(box.size.z, 1.5f, 4f);
-        Assert.Equal(Mathf.Lerp(1.5f, 4f, closing / 10f), box.size.z, 1);
-        Assert.True(box.size.z > 1.5f);
     }
 }

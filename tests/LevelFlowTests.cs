@@ -66,8 +66,8 @@ public class LevelFlowTests
     public void L4_LevelListLoadsTheChosenScene()
     {
         World.Load("FrontEnd");
-        World.Run("5", "click LevelList", "40");
-        Assert.Equal(Scenes.Gameplay, Application.loadedLevelName);
+        World.Run("5", "set LevelList value KeepThePizzaHot", "click LevelList", "40");
+        Assert.Equal("KeepThePizzaHot", Application.loadedLevelName);
     }
 
     [Fact]
@@ -75,14 +75,12 @@ public class LevelFlowTests
     {
         World.Load("FrontEnd");
         World.Run("5");
-        var list = GameObject.Find("LevelList");
-        World.Run("call LevelList OnMouseValueSelect", "40");
+        World.Run("set LevelList value CollectTheSalvage", "call LevelList OnMouseValueSelect", "40");
         Assert.Equal("FrontEnd", Application.loadedLevelName);
-        list.GetComponent<UIPopupList>().isOpen = true;
-        World.Run("1 right", "call LevelList OnMouseValueSelect", "40");
+        World.Run("set LevelList isOpen true", "1 right", "call LevelList OnMouseValueSelect", "40");
         Assert.Equal("FrontEnd", Application.loadedLevelName);
         World.Run("1 tap", "call LevelList OnMouseValueSelect", "40");
-        Assert.Equal(Scenes.Gameplay, Application.loadedLevelName);
+        Assert.Equal("CollectTheSalvage", Application.loadedLevelName);
     }
 
     [Fact]

@@ -37,7 +37,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void P2_Fire1JumpsAReleaseCutsTheRiseAndLandingReturnsToGround()
+    public void P2_Fire1JumpsAReleaseCutsTheRiseAndLandingReturnsToGroundWithTheBodyAtRest()
     {
         Load("Moves", "10", "30 Fire1");
         Is<AirMovement>();
@@ -50,6 +50,10 @@ public class MovementTests
         Assert.InRange(V.y, held / 2f - 0.6f, held / 2f);
         World.Run("60");
         Is<GroundMovement>();
+        float hurtBox = _player.GetComponentInChildren<HandleDamage>().transform.position.y - Pos.y;
+        World.Run("30 left", "5 left Fire1", "40 left");
+        Is<GroundMovement>();
+        Assert.Equal(hurtBox, _player.GetComponentInChildren<HandleDamage>().transform.position.y - Pos.y, 1);
     }
 
     [Fact]
