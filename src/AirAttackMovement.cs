@@ -33,8 +33,8 @@ public class AirAttackMovement : MovementState
         {
             if (_airAttackSendDamage == null)
             {
-                // Found the first time it is read and cached after that. EnterState and ExitState
-                // use the field directly, so this property must be read before them.
+                // Found the first time it is read and cached after that. EnterState reads it
+                // first; the rest of EnterState and ExitState use the field directly.
                 _airAttackSendDamage = meshSpawner.GetSendDamage(sendDamageBoneName);
             }
 
@@ -100,7 +100,7 @@ public class AirAttackMovement : MovementState
 
         // Subscribed here and removed in ExitState; every entry must be matched by an exit, or
         // HitSomeone runs more than once.
-        _airAttackSendDamage.HitSomeone += HitSomeone;
+        airAttackHitbox.HitSomeone += HitSomeone;
         _airAttackSendDamage.direction = _airAttackVelocity.normalized;
         _airAttackSendDamage.Activate();
 
@@ -168,6 +168,11 @@ public class AirAttackMovement : MovementState
     {
         _airAttackSendDamage.DeActivate();
         _airAttackSendDamage.HitSomeone -= HitSomeone;
+
+        for (var i = 0; i < _handleDamagesToDisable.Length; i++)
+        {
+            _handleDamagesToDisable[ i ].isTargetable = true;
+        }
 
         if (_handleBounce)
         {

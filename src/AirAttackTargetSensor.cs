@@ -75,7 +75,7 @@ public class AirAttackTargetSensor : MonoBehaviour {
 	public void UpdateSensor () {
 		isTargetInRange = false;
 		foreach (var handleDamage in _handleDamagesInLevel) {
-			if (isInRange(handleDamage.cachedTransform.position) && handleDamage.isTargetable) {
+			if (handleDamage && isInRange(handleDamage.cachedTransform.position) && handleDamage.isTargetable) {
 				isTargetInRange = true;
 			}
 		}

@@ -160,7 +160,10 @@ public class AirMovement : MovementState
             // maxSafeFallSpeed is a positive magnitude; with 10 a downward speed of -10.5 triggers
             // the falling state.
             if(_rigidbody.velocity.y < (maxSafeFallSpeed * -1.0f))
+            {
                 GotoState<FallingMovement>(); // Play the falling animation.
+                return;
+            }
         }
 
         if(_rigidbody.velocity.x.Abs() > maximumSpeedForFacingControl) // If we're moving fast in x, update the facing direction.

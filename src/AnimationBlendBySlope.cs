@@ -117,12 +117,12 @@ public class AnimationBlendBySlope : MonoBehaviour {
 
         // The clips are enabled again every frame so a CrossFade with StopAll elsewhere cannot
         // leave them stopped.
-        _animation[mediumSlopeDownAnim.name].enabled = true;
-        _animation[mediumSlopeUpAnim.name].enabled = true;   
+        if (mediumSlopeDownAnim) _animation[mediumSlopeDownAnim.name].enabled = true;
+        if (mediumSlopeUpAnim) _animation[mediumSlopeUpAnim.name].enabled = true;   
 
         // The two medium clips share the current blend, so their weights always add up to
         // _currentblend.
-        _animation[mediumSlopeDownAnim.name].weight = (1f - flippedFacing) * _currentblend;
-        _animation[mediumSlopeUpAnim.name].weight = flippedFacing * _currentblend;
+        if (mediumSlopeDownAnim) _animation[mediumSlopeDownAnim.name].weight = (1f - flippedFacing) * _currentblend;
+        if (mediumSlopeUpAnim) _animation[mediumSlopeUpAnim.name].weight = flippedFacing * _currentblend;
     }
 }

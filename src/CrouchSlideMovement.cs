@@ -36,8 +36,7 @@ public class CrouchSlideMovement : MovementState
 
         _croucher = gameObject.GetOrSpawnComponent<CrouchCharacter>();
 
-        // Names are resolved once; a name with no match leaves null, which the Enter and Exit
-        // loops then dereference.
+        // Names are resolved once; GetHandleDamage throws for a name with no match.
         _handleDamagesToDisable = new HandleDamage[handleDamageNamesToDisable.Length];
         for(int i = 0; i < handleDamageNamesToDisable.Length; i++)
             _handleDamagesToDisable[i] = meshSpawner.GetHandleDamage(handleDamageNamesToDisable[i]);
@@ -131,6 +130,7 @@ public class CrouchSlideMovement : MovementState
 
         if(_selfEsteem && _selfEsteem.value <= 0.0f)
         {
+            _croucher.Uncrouch();
             GotoState<DepressedMovement>();
             return;
         }

@@ -120,7 +120,10 @@ public class DepressedMovement : MovementState
 
     public override void ExitState()
     {
-        // Only the FoV animates back; the vignette snaps straight to its original colour.
+        // The zoom-in and recovery stop with the state. Only the FoV animates back; the vignette
+        // snaps straight to its original colour.
+        StopAllCoroutines();
+        _mashButtonPrompt.SetActive(false);
         StartCoroutine(ZoomOut());
         _dravolinBloom.vignDepression = _originalVignetteColour;
 
@@ -169,8 +172,7 @@ public class DepressedMovement : MovementState
     {
         _animation.CrossFade(_depressedGroundEnterAnimName, depressedGroundEnterAnimEnter, PlayMode.StopAll);
 
-        // Waits for the length of the recovery clip, not the enter clip, before switching.
-        yield return new WaitForSeconds(depressedRecoveryAnim.length);
+        yield return new WaitForSeconds(depressedGroundEnterAnim.length);
 
         _animation.CrossFade(_depressedRecoveryAnimName, 0.0f, PlayMode.StopAll);
         // Speed zero freezes the clip so its time is set by hand to show recovery progress.
@@ -183,12 +185,12 @@ public class DepressedMovement : MovementState
             recovery -= Time.deltaTime * recoveryDrain;
             recovery = Mathf.Max(0.0f, recovery);
 
-            // Recovery as 0 to 1; at 10 of 20 the clip sits at time 0.5 and self esteem at half
-            // its starting value.
+            // Recovery as 0 to 1; at 10 of 20 the clip sits halfway and self esteem at half its
+            // starting value.
             float targetAnimTime = recovery / recoveryNeeded;
 
-            _animation[_depressedRecoveryAnimName].time =
-                Mathf.MoveTowards(_animation[_depressedRecoveryAnimName].time, targetAnimTime , animationTweenSpeed * Time.deltaTime);
+            _animation[_depressedRecoveryAnimName].normalizedTime =
+                Mathf.MoveTowards(_animation[_depressedRecoveryAnimName].normalizedTime, targetAnimTime , animationTweenSpeed * Time.deltaTime);
 
             _selfEsteem.value = Mathf.Lerp(0.0f, _selfEsteem.startingSelfEsteem, targetAnimTime);
 

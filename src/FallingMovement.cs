@@ -71,14 +71,13 @@ public class FallingMovement : MovementState
 		_airMotor.inputFacingDirection = _direction;
 		_airMotor.UpdatePhysics();
 		
-		// With the slide button held the state changes to recovery and execution continues into
-		// the speed check below; only the splat branch returns.
 		if(_groundSensor.distanceAboveGround < 0.1f)
 		{
 			//The player was pressing the slide button before hitting the ground, do the slide state
 			if(_input.isPressingSlide)
 			{
 				GotoState<FallingRecoveryMovement>();
+				return;
 			}
 			else
 			{

@@ -158,9 +158,9 @@ public class GroundSensor : MonoBehaviour {
 		}
 
 		if (drawGroundedRays) {
-			Debug.DrawRay(leftFootRay.origin, leftFootRay.direction * (_motor.stepUpHeight + _motor.stepDownHeight - _rigidbody.velocity.y * Time.deltaTime));
-			Debug.DrawRay(centreRay.origin, centreRay.direction * (_motor.stepUpHeight + _motor.stepDownHeight - _rigidbody.velocity.y * Time.deltaTime));
-			Debug.DrawRay(rightFootRay.origin, rightFootRay.direction * (_motor.stepUpHeight + _motor.stepDownHeight - _rigidbody.velocity.y * Time.deltaTime));
+			Debug.DrawRay(leftFootRay.origin, leftFootRay.direction * (_motor.stepUpHeight + _motor.stepDownHeight + addedDistance));
+			Debug.DrawRay(centreRay.origin, centreRay.direction * (_motor.stepUpHeight + _motor.stepDownHeight + addedDistance));
+			Debug.DrawRay(rightFootRay.origin, rightFootRay.direction * (_motor.stepUpHeight + _motor.stepDownHeight + addedDistance));
 		}
 	}
 

@@ -97,6 +97,7 @@ public class JumpTransition : MonoBehaviour
     {
         _hasCalledBounceStraightUp = true;
         _externalForce = force;
+        this.enabled = true;
     }
 
     /// <summary>
@@ -106,6 +107,7 @@ public class JumpTransition : MonoBehaviour
     {
         _hasCalledBounce = true;
         _externalForce = force;
+        this.enabled = true;
     }
 
 
@@ -126,6 +128,7 @@ public class JumpTransition : MonoBehaviour
 
             if (_isJumpCancellable == false)
             {
+                _hasCalledStopJumping = false;
                 this.enabled = false;
             }
         }

@@ -227,7 +227,7 @@ public class SelfEsteem : MonoBehaviour
 	
 	public void RecoverFromDepression()
 	{
-		value = startingSelfEsteem;
+		value = selfEsteemAfterDepressionRecovery;
 		StartCoroutine(UpdateInvulnerability());
 
 		StartCoroutine(OnRecoverFromDepressionCoroutine());
@@ -307,7 +307,7 @@ public class SelfEsteem : MonoBehaviour
 		{
 			_timeSpentOnFire += Time.deltaTime;
 			// After the minimum burn time, fire ends when the meter drops below max or the sprint
-			// stops. Both checks can fire, so OnLoseHerFire may run twice in one frame.
+			// stops.
 			if(_timeSpentOnFire > minimumOnFireTime)
 			{
 				if(value < selfEsteemMax)
@@ -315,8 +315,7 @@ public class SelfEsteem : MonoBehaviour
 					_isOnFire = false;
 					OnLoseHerFire();
 				}
-
-				if(!_isSprinting)
+				else if(!_isSprinting)
 				{
 					_isOnFire = false;
 					OnLoseHerFire();
@@ -389,8 +388,7 @@ public class SelfEsteem : MonoBehaviour
 			}
 		}
 
-		// Clearing also happens on the next air entry. A second coroutine can run if air is
-		// entered again before landing.
+		// Clearing also happens on the next air entry.
 		for(var i = 0; i < _airPositions.Length; i++)
 		{
 			_airPositions[i] = Vector3.zero;	
@@ -488,6 +486,10 @@ public class SelfEsteem : MonoBehaviour
 	
 	void OnEnteredAirState()
 	{
+		// Entering air again before landing keeps the running air time.
+		if(_isInAir)
+			return;
+
 		for(var i = 0; i < _airPositions.Length; i++)
 		{
 			_airPositions[i] = Vector3.zero;	

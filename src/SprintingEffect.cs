@@ -62,9 +62,10 @@ public class SprintingEffect : MonoBehaviour {
 		foreach (RotateDrivenBySpeed rotateDrivenBySpeed_ in rotateDrivenBySpeed)
 			rotateDrivenBySpeed_.targetRigidbody = rigidbody_;
 
-		// The effect root is set as well, because it may hold its own RotateDrivenBySpeed besides
-		// those on its children.
-		_sprintingEffect.GetComponent<RotateDrivenBySpeed>().targetRigidbody = rigidbody_;
+		// The effect root is set as well when it holds its own RotateDrivenBySpeed besides those
+		// on its children.
+		if (_sprintingEffect.GetComponent<RotateDrivenBySpeed>())
+			_sprintingEffect.GetComponent<RotateDrivenBySpeed>().targetRigidbody = rigidbody_;
 
 
 	}

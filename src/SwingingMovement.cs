@@ -94,6 +94,7 @@ public class SwingingMovement : MovementState
     {
         _input.PressedJump -= OnPressJump;
         _rigidbody.isKinematic = false;
+        StopAllCoroutines();
 
         // Stops the pole from catching the character again right away after leaving.
         _handleSwing.DeactivatePoleCollisionTemporarily();

@@ -70,6 +70,7 @@ public class TwoDPhysicsMotor_Jump : MonoBehaviour
             // A jump can be cut short only while still rising; once falling, cancelling is turned
             // off.
             _isJumpCancellable = _rigidbody.velocity.y < 0f ? false : true;
+            _hasCalledStopJumping = _hasCalledStopJumping && _isJumpCancellable;
         }
 
         if (_hasCalledJump)

@@ -37,6 +37,7 @@ public class TwoDPhysicsMotor_SlideJump : MonoBehaviour
         if (_hasCalledJump)
         {
             _hasCalledJump = false;
+            isStartingJump = false;
 
             float velocityChange = _jumpMotor.jumpForce - rigidbody.velocity.y;
 

@@ -22,18 +22,14 @@ public class UnconsciousMovement : MovementState
 		}
 		_fallingOverMovement = GetComponent<FallingOverMovement>();
     }
-	/// <summary>
-	/// The counter is only reset when the clip is set, so without a clip the timer keeps its old
-	/// value.
-	/// </summary>
 	public override void EnterState ()
 	{
 		if (unconciousAnim)
 		{
 			_animation.Rewind(unconciousAnim.name);
 			_animation.Play(unconciousAnim.name);
-			_counter = 0f;
 		}
+		_counter = 0f;
 		_groundMotor.speed = 0f;
         // Uses the falling-over deceleration so any leftover slide stops in the same way.
         _groundMotor.acceleration = _fallingOverMovement.shovedDeceleration;

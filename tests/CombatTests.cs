@@ -67,6 +67,11 @@ public class CombatTests
         Assert.Contains("EnemyAmbushAttackState", Watch(10, enemies["Ambush"]));
         var player = Watch(260, Player.GetComponent<MovementStateMachine>());
         Assert.Equal(new[] { "FallingOverMovement", "UnconsciousMovement", "GettingUpMovement", "GroundMovement" }, player.Skip(1));
+        // Knocked out again with no unconscious clip: out for the full time again.
+        Player.GetComponent<UnconsciousMovement>().unconciousAnim = null;
+        Player.GetComponent<MovementStateMachine>().GotoState<UnconsciousMovement>();
+        World.Run("30");
+        Assert.Equal("UnconsciousMovement", Moving(Player.transform));
         // A hit after the ambush is handled once: one shove (about 0.4 m), not two (1.7 m).
         var enemy = enemies["Ambush"];
         float x = enemy.transform.position.x;
@@ -132,8 +137,22 @@ public class CombatTests
         World.Run(Enumerable.Range(0, 16).Select(i => i % 2 == 0 ? "1 Fire1 Fire2 " + (i % 4 == 0 ? "left" : "right") : "1").ToArray());
         World.Run("60");
         Assert.Equal("GroundMovement", Moving(Player.transform));
-        Assert.Equal(50f, Esteem.value);
+        Assert.Equal(20f, Esteem.value);
         Assert.True(Esteem.isInvulnerable);
+        Assert.DoesNotContain("Mash!", Labels);
+
+        // Blown off the ground by a fan: the depression's recovery and prompt stop with it.
+        Fights();
+        World.Run("10");
+        Esteem.LoseSelfEsteemCombat(60);
+        World.Run("150");
+        Assert.Contains("Mash!", Labels);
+        World.Run("call Player EnterFan true 3", "100");
+        Assert.Equal("FanMovement", Moving(Player.transform));
+        Esteem.GainSelfEsteemCombat(30);
+        World.Run("10");
+        Assert.Equal(30f, Esteem.value);
+        Assert.DoesNotContain("Mash!", Labels);
     }
 
     [Fact]

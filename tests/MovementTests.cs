@@ -70,6 +70,12 @@ public class MovementTests
         Load("Fall", "10", "70 right", "72 Fire2");
         Is<FallingRecoveryMovement>();
         Assert.True(Get<SelfEsteem>().value >= 50f);
+
+        // Reaching the ground already slowed, with Fire2 held, still recovers.
+        Load("Moves", "10", "1 Fire2");
+        Get<MovementStateMachine>().GotoState<FallingMovement>();
+        World.Run("2 Fire2");
+        Is<FallingRecoveryMovement>();
     }
 
     [Fact]
@@ -128,6 +134,13 @@ public class MovementTests
         Is<CrouchMovement>();
         Assert.False(sender.enabled);
         Assert.Equal(51f, Get<SelfEsteem>().value);
+
+        // The meter emptied in the slide: depressed, standing height.
+        Load("Moves", "10", "40 right", "5 right Fire2");
+        Get<SelfEsteem>().LoseSelfEsteemCombat(60);
+        World.Run("1 right Fire2");
+        Is<DepressedMovement>();
+        Assert.Equal(1.75f, Get<BoxCollider>().size.y, 3);
     }
 
     [Fact]
@@ -157,6 +170,12 @@ public class MovementTests
         World.Run("28", "1 Fire1", "2");
         Is<AirMovement>();
         Assert.True(V.x < -5f && V.y > 1f);
+
+        // Fire2 while still being pulled onto the pole: the pull stops and the player falls.
+        Load("Slopes", "20", "10 Fire1", "100", "10 left", "20 left Fire1", "1");
+        Is<SwingingMovement>();
+        World.Run("1 Fire2", "30");
+        Assert.True(Pos.y < 1f);
     }
 
     [Fact]
@@ -178,6 +197,14 @@ public class MovementTests
         Assert.InRange(Get<AirMovement>().accelerationLockTimer, 0.4f, 0.5f);
         World.Run("call Player Bounce 0,8,0 true", "1");
         Assert.Equal(new Vector3(-4, 8, 0), V, new Vec(0.3f));
+        // The jump's own bounces turn it on for the next physics step.
+        Get<JumpTransition>().Bounce(new Vector3(2, 7, 0));
+        World.Run("2");
+        Assert.Equal(new Vector3(2, 7, 0), V, new Vec(0.3f));
+        Get<JumpTransition>().enabled = false;
+        Get<JumpTransition>().BounceStraightUp(new Vector3(0, 9, 0));
+        World.Run("2");
+        Assert.Equal(new Vector3(2, 9, 0), V, new Vec(0.5f));
     }
 
     [Fact]
@@ -192,6 +219,19 @@ public class MovementTests
         Assert.True(V.y > 4f);
         Assert.False(Get<AirAttackMovement>().hasAlreadyAirAttacked);
         Assert.Equal(50.5f, Get<SelfEsteem>().value);
+
+        // With no self-esteem meter reading the dive's hitbox first, the dive still hits and bounces.
+        World.Load("Moves");
+        _player = GameObject.Find("Player");
+        Get<SelfEsteem>().enabled = false;
+        World.Run("10", "30 right", "20 right Fire1", "6 right", "1 right Fire1", "26 right");
+        Assert.True(V.y > 4f);
+
+        // A destroyed target is not dived at.
+        Load("Moves", "10", "30 right");
+        Object.Destroy(GameObject.Find("Target"));
+        World.Run("20 right Fire1", "6 right", "1 right Fire1", "2");
+        Is<AirMovement>();
     }
 
     [Fact]

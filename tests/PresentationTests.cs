@@ -135,6 +135,12 @@ public class PresentationTests
         Assert.True(Weight("idleBored") > 0.9f);
         Assert.Equal(0.75f, Weight("slopeUp"));
         Assert.Equal(0.25f, Weight("slopeDown"));
+        // Without a medium clip the other still blends.
+        var bySlope = Player().GetComponent<AnimationBlendBySlope>();
+        bySlope.mediumSlopeUpAnim = null;
+        bySlope.Deactivate();
+        World.Run("20");
+        Assert.Equal(0f, Weight("slopeDown"));
     }
 
     [Fact]
