@@ -103,7 +103,7 @@ public class EnemyJeeringState : EnemyState {
         // take self-esteem from player when taunted.
         if (withinSpeechBalloonRange) {
 
-            if (!_haParticleSystem.isPlaying) _haParticleSystem.Play();
+            if (_haParticleSystem && !_haParticleSystem.isPlaying) _haParticleSystem.Play();
 
             if ((_playerTransform.position - _transform.position).sqrMagnitude < _enemy.maxJeeringDistance * _enemy.maxJeeringDistance) {
                 // The loss scales with frame time, so selfesteemLoss is a rate per second.
@@ -111,7 +111,7 @@ public class EnemyJeeringState : EnemyState {
             }
         }
 
-        if (!_consciousness.isConscious && _haParticleSystem.isPlaying)
+        if (!_consciousness.isConscious && _haParticleSystem && _haParticleSystem.isPlaying)
             _haParticleSystem.Stop();
 
         // The laugh timer runs only while the player stands; a new fall pauses it, as
@@ -146,7 +146,7 @@ public class EnemyJeeringState : EnemyState {
             _speechBalloon = null;
         }
 
-        if (_haParticleSystem.isPlaying) _haParticleSystem.Stop();
+        if (_haParticleSystem && _haParticleSystem.isPlaying) _haParticleSystem.Stop();
 
         _activateNearPlayer.Deactivated -= OnDeactivation;
     }

@@ -107,6 +107,19 @@ public class CombatTests
     }
 
     [Fact]
+    public void C9_AnEnemyWithoutLaughParticlesStillJeersThenChases()
+    {
+        var ambush = Fights()["Ambush"];
+        ambush.GetComponentInChildren<ParticleSystem>().gameObject.SetActive(false);
+        Go(90);
+        World.Run("40 left", "170");
+        Assert.IsType<EnemyJeeringState>(ambush.currentState);
+        World.Run("50");
+        Assert.True(Esteem.value < 35f);
+        Assert.Contains("EnemyMeleeChaseState", Watch(60, ambush));
+    }
+
+    [Fact]
     public void C4_OnFireRunsFasterAndGoesOutAfterTheSprint()
     {
         Fights();
