@@ -94,6 +94,7 @@ public class EnemyRangedAttackMovement : AttackMovement
 		if(!_hasSpawned && timeInState > timeToSpawnProjectile / 30f)
 		{
 			//Spawn the projectile in the hand
+			if(_projectilePool == null) _projectilePool = new GameObjectPool(projectilePrefab, 10);
 			_projectileController = _projectilePool.Spawn(Vector3.zero, Quaternion.identity).GetComponent<ProjectileController>();
 			_projectileController.AttachToObject(_attachBone, projectileAttachOffset);
 			
@@ -126,7 +127,8 @@ public class EnemyRangedAttackMovement : AttackMovement
 	//Do the cleanup here, because we know the object is already awake
 	void OnDestroy()
 	{
-		// Clears the shared static pool so a later StartState builds a new one.
+		// Clears the shared static pool so a later StartState, or a surviving thrower's next spawn,
+		// builds a new one.
 		if(_projectilePool != null)
 		{
 			_projectilePool = null;

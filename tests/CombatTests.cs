@@ -199,6 +199,18 @@ public class CombatTests
         Assert.Equal(45f, Esteem.value);
     }
 
+    [Fact]
+    public void C8_ARangedEnemyStillThrowsAfterAnotherIsDestroyed()
+    {
+        var ranged = Fights()["Ranged"];
+        Object.Destroy(Enemies.Place("RangedEnemy", "Ranged2", 75, ranged.patrolRegion, ranged.chaseRegion).gameObject, 0.05f);
+        Go(61);
+        World.Run("25 left");
+        for (int i = 0; i < 100 && !(ranged.currentState is EnemyRangedAttackState); i++) World.Run("1");
+        World.Run("60");
+        Assert.Equal(45f, Esteem.value);
+    }
+
     // The rules the jobs rest on.
 
     [Fact]
