@@ -122,14 +122,14 @@ public class GamePlayLevel : Level
     }
 
     /// <summary>
-    /// Instantiates from SelfEsteemHudPrefab on first access. With no prefab assigned, Instantiate
-    /// receives null.
+    /// Instantiates from SelfEsteemHudPrefab on first access. With no prefab assigned, it stays
+    /// null.
     /// </summary>
     public SelfEsteemHuD selfEsteemHud
     {
         get
         {
-            if (_selfEsteemHuD == null)
+            if (_selfEsteemHuD == null && SelfEsteemHudPrefab != null)
             {
                 _selfEsteemHuD = Instantiate(SelfEsteemHudPrefab) as SelfEsteemHuD;
             }

@@ -169,6 +169,24 @@ public class GameplayFlowTests
         Assert.InRange(t - level.timer.time, 0.9f, 1.1f);
     }
 
+    [Fact]
+    public void L10_ALevelWithoutASelfEsteemHudStillStartsGameplayAndTheTimer()
+    {
+        var log = World.Load(Scenes.Gameplay);
+        Engine.RegisterScene("NoHud", () =>
+        {
+            Scenes.Level1<GamePlayLevel>().SelfEsteemHudPrefab = null;
+            GameObject.Find("Player").GetComponent<SelfEsteem>().enabled = false;
+        });
+        Engine.LoadScene("NoHud");
+        bool started = false;
+        GamePlayLevel.instance.GameplayStarted += () => started = true;
+        World.Run("200");
+        Assert.True(started);
+        Assert.True(GamePlayLevel.instance.timer.time < 59f);
+        Assert.DoesNotContain(log, l => l.StartsWith("Error"));
+    }
+
     static GamePlayLevel Playing(string scene = Scenes.Gameplay)
     {
         var level = Level(scene);
