@@ -59,7 +59,7 @@ public class EnemyRangedChaseState : EnemyChaseState
 		// True when the player's side matches the sign of the motor's facing x.
 		bool isFacingPlayer = (_playerTransform.position.x > _transform.position.x) == (_motor.facingVector.x > 0);
 		bool isInRange = distanceFromPlayer > minimumDistanceFromPlayer && distanceFromPlayer < maximumDistanceFromPlayer;
-		bool isOnSameEyeLine = (_playerTransform.position.y - _transform.position.y).Abs() < minimumDistanceFromPlayer;
+		bool isOnSameEyeLine = (_playerTransform.position.y - _transform.position.y).Abs() < maximumYDistanceFromPlayer;
 		
 		// All four must hold; in particular an enemy facing away never fires.
 		if (isInRange && isOnSameEyeLine && _consciousness.isConscious && isFacingPlayer)

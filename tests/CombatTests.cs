@@ -200,6 +200,16 @@ public class CombatTests
     }
 
     [Fact]
+    public void C8_RangedKeepsChasingAPlayerOnALedgeAboveItsEyeLine()
+    {
+        var ranged = Fights()["Ranged"];
+        Build.Box("Ledge", new Vector3(66, 2, 0), new Vector3(2, 1, 4));
+        World.Run("1");
+        Program.Call(Player, "ToDestination", new[] { "66,2.6,0", "0,90,0", "true" });
+        Assert.Equal(new[] { "EnemyRangedChaseState" }, Watch(100, ranged));
+    }
+
+    [Fact]
     public void C8_ARangedEnemyStillThrowsAfterAnotherIsDestroyed()
     {
         var ranged = Fights()["Ranged"];
