@@ -1,10 +1,13 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 [AddComponentMenu("Scripts/Cutscenes/Deactivate on Play Cutscene")]
 public class DisableOnCutscenePlay : MonoBehaviour
 {
 	MonoBehaviour[] _behaviours;
 	Collider[] _colliders;
+	// What OnCutSceneStart switched off, so OnCutsceneEnd leaves what was already off alone.
+	List<Component> _switchedOff = new List<Component>();
 	// Use this for initialization
 	void Start () 
 	{
@@ -32,16 +35,17 @@ public class DisableOnCutscenePlay : MonoBehaviour
 		// This also disables this component itself, which still receives the end event because it
 		// is a delegate.
 		foreach(MonoBehaviour b in _behaviours)
-			b.enabled = false;
+			if(b.enabled) { _switchedOff.Add(b); b.enabled = false; }
 		foreach(Collider c in _colliders)
-			c.enabled = false;
+			if(c.enabled) { _switchedOff.Add(c); c.enabled = false; }
 	}
 	
 	void OnCutsceneEnd()
 	{
 		foreach(MonoBehaviour b in _behaviours)
-			b.enabled = true;
+			if(_switchedOff.Contains(b)) b.enabled = true;
 		foreach(Collider c in _colliders)
-			c.enabled = true;		
+			if(_switchedOff.Contains(c)) c.enabled = true;
+		_switchedOff.Clear();
 	}
 }

@@ -49,6 +49,12 @@ public class PresentationTests
         Assert.False(seq.IsPlaying);
         Assert.True(On<Collider>("Gate").enabled);
         Assert.True(On<TriggerEvent>("Gate").enabled);
+        // What was already off when a cutscene starts stays off after it.
+        On<TriggerEvent>("Gate").enabled = false;
+        GamePlayLevel.instance.NotifyEnterCutscene();
+        GamePlayLevel.instance.NotifyExitCutscene();
+        Assert.True(On<Collider>("Gate").enabled);
+        Assert.False(On<TriggerEvent>("Gate").enabled);
     }
 
     [Fact]
