@@ -57,16 +57,16 @@ public class AnimEvent : MonoBehaviour {
     void Update() {
         // Weight at or below 0.1 counts as not playing, so faded-out clips fire nothing.
         if (_animation && _animation[_animationName].weight > 0.1f) {
-            // time % 1 is compared to a fraction of the clip only when the clip lasts one second;
-            // the flag lets the event fire once per pass.
-            if (_animation[_animationName].time % 1 > _normalisedEventTime && !_hasFired) {
+            // The normalised time, wrapped to one loop, is compared to the event's fraction of the
+            // clip; the flag lets the event fire once per pass.
+            if (_animation[_animationName].normalizedTime % 1 > _normalisedEventTime && !_hasFired) {
                 _hasFired = true;
                 if (animEvent != null) animEvent();
                 DoOnAnimEvent();
             }
             // Re-arms the event when the wrapped time falls back below the event point, so each
             // loop fires once.
-            if (_animation[_animationName].time % 1 < _normalisedEventTime && _hasFired) {
+            if (_animation[_animationName].normalizedTime % 1 < _normalisedEventTime && _hasFired) {
                 _hasFired = false;
             }
         }

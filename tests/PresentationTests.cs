@@ -144,6 +144,19 @@ public class PresentationTests
     }
 
     [Fact]
+    public void V5_AnAnimEventOnAThreeSecondLoopFiresOncePerLoopAtItsFrame()
+    {
+        World.Load("Show");
+        GameObject.Find("Flag").animation.clip.length = 3f;
+        int fired = 0;
+        On<AnimEvent>("Flag").animEvent += () => fired++;
+        World.Run("25");
+        Assert.Equal(0, fired);
+        World.Run("150");
+        Assert.Equal(1, fired);
+    }
+
+    [Fact]
     public void V6_MeshSpawnerBuildsCollidersSendersAttachmentsAndConstraints()
     {
         World.Load("Show");
