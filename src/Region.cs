@@ -28,10 +28,10 @@ public class Region : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Any collider entering or leaving sets the flag.
+	/// Only the player's body, the collider with PlayerInput, entering or leaving sets the flag.
 	/// </summary>
-	void OnTriggerEnter() { isPlayerInRegion = true; }
-	void OnTriggerExit() { isPlayerInRegion = false; }
+	void OnTriggerEnter(Collider other) { if (other.GetComponent<PlayerInput>() != false) isPlayerInRegion = true; }
+	void OnTriggerExit(Collider other) { if (other.GetComponent<PlayerInput>() != false) isPlayerInRegion = false; }
 	
 	void OnDrawGizmos() 
 	{

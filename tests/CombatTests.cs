@@ -161,6 +161,10 @@ public class CombatTests
         var seen = Watch(60, enemies["Melee"]).Concat(Watch(40, enemies["Melee"], "right")).ToList();
         Assert.Equal(new[] { "EnemyPatrolState", "EnemyMeleeChaseState" }, seen.Take(2));
         Assert.Equal("EnemyPatrolState", seen.Last());
+        // Only the player's body counts: at 34.6 the hurt box reaches into MeleeChase (35..53), the body does not.
+        Go(34.6f);
+        World.Run("5");
+        Assert.False(enemies["Melee"].chaseRegion.isPlayerInRegion);
     }
 
     /// <summary>Fights, the player at 38, the melee enemy chasing it; frames run (holding a key) until it attacks.</summary>
