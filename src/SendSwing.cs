@@ -26,10 +26,11 @@ public class SendSwing : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other) {
 		// Get the player handle swing.
-		_playerHandleSwing = other.GetComponent<HandleSwing>();
+		HandleSwing handleSwing = other.GetComponent<HandleSwing>();
 		
 		// If it exists, we are entering the collision with a player.
-		if (_playerHandleSwing) {
+		if (handleSwing) {
+			_playerHandleSwing = handleSwing;
 			enabled = true;
 		}
 	}
@@ -41,15 +42,16 @@ public class SendSwing : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Any collider leaving the trigger overwrites _playerHandleSwing.
+	/// Only a collider with a HandleSwing leaving the trigger switches this off; others leave
+	/// _playerHandleSwing as it is.
 	/// </summary>
 	void OnTriggerExit(Collider other) {
 		// Check if the player handle swing is null,
 		// if it is, we don't need to remove this swing.
-		_playerHandleSwing = other.GetComponent<HandleSwing>();
+		HandleSwing handleSwing = other.GetComponent<HandleSwing>();
 		
 		// If it exists, we just exited the collision with a player.
-		if (_playerHandleSwing) {
+		if (handleSwing) {
 			enabled = false;
 		}
 	}
