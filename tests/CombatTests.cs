@@ -201,6 +201,10 @@ public class CombatTests
         Assert.InRange(distance, 3f, 5f);
         World.Run("60");
         Assert.Equal(45f, Esteem.value);
+        // The next throw takes the same projectile from the pool: held again, it rides the hand from rest.
+        ProjectileController held = null;
+        for (int i = 0; i < 200 && !held; i++) { World.Run("1"); held = Object.FindObjectsOfType<ProjectileController>().FirstOrDefault(p => p.transform.parent); }
+        Assert.Equal((true, Vector3.zero), (held.rigidbody.isKinematic, held.rigidbody.velocity));
     }
 
     [Fact]
