@@ -86,8 +86,8 @@ public class KeepThePizzaHotMechanic : MonoBehaviour
         // reporting. OnTriggerStay runs on physics steps, so some frames may miss it.
         _isWarming = false;
         
-        // Compares to literal zero, so this only fires when minTemperature is 0.
-        if (temperature == 0)
+        // The clamp above holds a cold pizza at exactly minTemperature.
+        if (temperature == minTemperature)
         {
             GamePlayLevel.instance.LevelEnded();
             
