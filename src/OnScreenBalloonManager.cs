@@ -19,7 +19,7 @@ public class OnScreenBalloonManager : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		instance = null;
+		if(instance == this) instance = null;
 	}
 	
 	//spawns a balloon over the head of a character
