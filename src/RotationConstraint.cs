@@ -70,6 +70,6 @@ public class RotationConstraint : MonoBehaviour
         // Multiplying with the target on the left applies the offset about the target's local
         // axes. Reversing the order would apply it about world axes. The Euler offset is in
         // degrees.
-        _transform.rotation = target.rotation * Quaternion.Euler(offset);
+        if (target) _transform.rotation = target.rotation * Quaternion.Euler(offset);
     }
 }
