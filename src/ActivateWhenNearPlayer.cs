@@ -52,6 +52,11 @@ public class ActivateWhenNearPlayer : MonoBehaviour {
         }
     }
 
+    void OnDestroy() {
+        // The activation trigger is a separate object, so it goes with this one.
+        if (_boxCollider) Destroy(_boxCollider.gameObject);
+    }
+
     void OnDrawGizmos() {
         Gizmos.color = Color.blue;
         Gizmos.DrawWireCube(transform.position, activeRegionSize);
