@@ -79,4 +79,9 @@ public class RainEffect : MonoBehaviour
 	{
 		if (rainBuffer) rainBuffer.Release();
 	}
+
+	void OnDestroy ()
+	{
+		if (rainMaterial) Destroy(rainMaterial);
+	}
 }
