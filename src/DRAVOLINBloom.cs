@@ -433,4 +433,11 @@ public class DRAVOLINBloom : MonoBehaviour
 		if(_LightingTex) _LightingTex.Release();
 		if(_ScaledPOTCameraCapture) _ScaledPOTCameraCapture.Release();
 	}
+
+	// The materials Start made go with this component.
+	void OnDestroy ()
+	{
+		if(fastBloomMaterial) Destroy(fastBloomMaterial);
+		if(rainMaterial) Destroy(rainMaterial);
+	}
 }
