@@ -32,6 +32,8 @@ public class CutsceneTrigger : MonoBehaviour
     void OnDrawGizmos()
     {
         Gizmos.color = gizmoColour;
-        Gizmos.DrawWireCube(transform.position, triggerSize);
+        // Drawn in this object's space, so scale and rotation shape it as they shape the collider.
+        Gizmos.matrix = transform.localToWorldMatrix;
+        Gizmos.DrawWireCube(Vector3.zero, triggerSize);
     }
 }

@@ -117,6 +117,7 @@ namespace UnityEngine
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
+        public static Matrix4x4 matrix { get; set; }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 

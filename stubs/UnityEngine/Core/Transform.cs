@@ -26,6 +26,7 @@ namespace UnityEngine
             set => localRotation = p is null ? value : Quaternion.Inverse(p.rotation) * value;
         }
         public Vector3 lossyScale => p is null ? localScale : Vector3.Scale(p.lossyScale, localScale);
+        public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
