@@ -112,6 +112,19 @@ public class CombatTests
     }
 
     [Fact]
+    public void C9_AnEnemyWithoutLaughParticlesStillJeersThenChases()
+    {
+        var ambush = Fights()["Ambush"];
+        ambush.GetComponentInChildren<ParticleSystem>().gameObject.SetActive(false);
+        Go(90);
+        World.Run("40 left", "170");
+        Assert.IsType<EnemyJeeringState>(ambush.currentState);
+        World.Run("50");
+        Assert.True(Esteem.value < 35f);
+        Assert.Contains("EnemyMeleeChaseState", Watch(60, ambush));
+    }
+
+    [Fact]
     public void C4_OnFireRunsFasterAndGoesOutAfterTheSprint()
     {
         Fights();
@@ -167,6 +180,10 @@ public class CombatTests
         var seen = Watch(60, enemies["Melee"]).Concat(Watch(40, enemies["Melee"], "right")).ToList();
         Assert.Equal(new[] { "EnemyPatrolState", "EnemyMeleeChaseState" }, seen.Take(2));
         Assert.Equal("EnemyPatrolState", seen.Last());
+        // Only the player's body counts: at 34.6 the hurt box reaches into MeleeChase (35..53), the body does not.
+        Go(34.6f);
+        World.Run("5");
+        Assert.False(enemies["Melee"].chaseRegion.isPlayerInRegion);
     }
 
     /// <summary>Fights, the player at 38, the melee enemy chasing it; frames run (holding a key) until it attacks.</summary>
@@ -201,6 +218,32 @@ public class CombatTests
         for (int i = 0; i < 100 && !(ranged.currentState is EnemyRangedAttackState); i++) World.Run("1");
         float distance = Mathf.Abs(ranged.transform.position.x - Player.transform.position.x);
         Assert.InRange(distance, 3f, 5f);
+        World.Run("60");
+        Assert.Equal(45f, Esteem.value);
+        // The next throw takes the same projectile from the pool: held again, it rides the hand from rest.
+        ProjectileController held = null;
+        for (int i = 0; i < 200 && !held; i++) { World.Run("1"); held = Object.FindObjectsOfType<ProjectileController>().FirstOrDefault(p => p.transform.parent); }
+        Assert.Equal((true, Vector3.zero), (held.rigidbody.isKinematic, held.rigidbody.velocity));
+    }
+
+    [Fact]
+    public void C8_RangedKeepsChasingAPlayerOnALedgeAboveItsEyeLine()
+    {
+        var ranged = Fights()["Ranged"];
+        Build.Box("Ledge", new Vector3(66, 2, 0), new Vector3(2, 1, 4));
+        World.Run("1");
+        Program.Call(Player, "ToDestination", new[] { "66,2.6,0", "0,90,0", "true" });
+        Assert.Equal(new[] { "EnemyRangedChaseState" }, Watch(100, ranged));
+    }
+
+    [Fact]
+    public void C8_ARangedEnemyStillThrowsAfterAnotherIsDestroyed()
+    {
+        var ranged = Fights()["Ranged"];
+        Object.Destroy(Enemies.Place("RangedEnemy", "Ranged2", 75, ranged.patrolRegion, ranged.chaseRegion).gameObject, 0.05f);
+        Go(61);
+        World.Run("25 left");
+        for (int i = 0; i < 100 && !(ranged.currentState is EnemyRangedAttackState); i++) World.Run("1");
         World.Run("60");
         Assert.Equal(45f, Esteem.value);
     }

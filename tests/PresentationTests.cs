@@ -49,6 +49,12 @@ public class PresentationTests
         Assert.False(seq.IsPlaying);
         Assert.True(On<Collider>("Gate").enabled);
         Assert.True(On<TriggerEvent>("Gate").enabled);
+        // What was already off when a cutscene starts stays off after it.
+        On<TriggerEvent>("Gate").enabled = false;
+        GamePlayLevel.instance.NotifyEnterCutscene();
+        GamePlayLevel.instance.NotifyExitCutscene();
+        Assert.True(On<Collider>("Gate").enabled);
+        Assert.False(On<TriggerEvent>("Gate").enabled);
     }
 
     [Fact]
@@ -141,6 +147,19 @@ public class PresentationTests
         bySlope.Deactivate();
         World.Run("20");
         Assert.Equal(0f, Weight("slopeDown"));
+    }
+
+    [Fact]
+    public void V5_AnAnimEventOnAThreeSecondLoopFiresOncePerLoopAtItsFrame()
+    {
+        World.Load("Show");
+        GameObject.Find("Flag").animation.clip.length = 3f;
+        int fired = 0;
+        On<AnimEvent>("Flag").animEvent += () => fired++;
+        World.Run("25");
+        Assert.Equal(0, fired);
+        World.Run("150");
+        Assert.Equal(1, fired);
     }
 
     [Fact]
