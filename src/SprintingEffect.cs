@@ -64,8 +64,9 @@ public class SprintingEffect : MonoBehaviour {
 
 		// The effect root is set as well when it holds its own RotateDrivenBySpeed besides those
 		// on its children.
-		if (_sprintingEffect.GetComponent<RotateDrivenBySpeed>())
-			_sprintingEffect.GetComponent<RotateDrivenBySpeed>().targetRigidbody = rigidbody_;
+		var rootRotateDrivenBySpeed = _sprintingEffect.GetComponent<RotateDrivenBySpeed>();
+		if (rootRotateDrivenBySpeed)
+			rootRotateDrivenBySpeed.targetRigidbody = rigidbody_;
 
 
 	}
