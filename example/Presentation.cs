@@ -187,7 +187,7 @@ public class Readout : MonoBehaviour
         var capture = Shader.GetGlobalTexture("_CaptureTexScaled");
         Debug.Log("bloom emotion " + F(b.emotionstate) + " threshold " + F(b.threshhold) + " intensity " + F(b.intensity) + " blur " + F(b.blurSizeX)
             + " high " + (Color)m.GetVector("_emStateColorHigh") + " vignette " + m.GetColor("_vignetteBlend") + "  parameter " + m.GetVector("_Parameter")
-            + "  capture " + capture.width + "x" + capture.height + " lighting " + b._LightingTex.width + "x" + b._LightingTex.height
+            + "  capture " + capture.width + "x" + capture.height + " lighting " + Shader.GetGlobalTexture("_LightingTex").width + "x" + Shader.GetGlobalTexture("_LightingTex").height
             + " rain " + m.GetTexture("_weatherTex").width + "x" + m.GetTexture("_weatherTex").height + "  rain layer1 " + rain.GetTextureOffset("_texLayer1")
             + "  fog " + Shader.GetGlobalFloat("_FogNear") + "/" + Shader.GetGlobalFloat("_FogMid") + "/" + Shader.GetGlobalFloat("_FogFar")
             + " overbright " + Shader.GetGlobalFloat("_OverBright") + " near " + Shader.GetGlobalColor("_NearCol"));

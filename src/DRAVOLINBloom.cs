@@ -313,6 +313,7 @@ public class DRAVOLINBloom : MonoBehaviour
 		if(_LightingTex)
 		{
 			RenderTexture.ReleaseTemporary(_LightingTex);
+			_LightingTex = null;
 		}
 
 		float blurScaler = _resolution == Resolution.Low ? 0.5f : 1.0f;
@@ -412,6 +413,7 @@ public class DRAVOLINBloom : MonoBehaviour
 		{
 			Graphics.Blit (_BloomTex, rt, fastBloomMaterial, 6);
 			RenderTexture.ReleaseTemporary(_RainTex);
+			_RainTex = null;
 		}else{
 			Graphics.Blit (_BloomTex, rt, fastBloomMaterial, 7);
 		}
@@ -428,10 +430,12 @@ public class DRAVOLINBloom : MonoBehaviour
 
 	void OnDisable ()
 	{
-		// Release only frees GPU memory. These textures also come from the temporary pool.
-		if(_RainTex) _RainTex.Release();
-		if(_LightingTex) _LightingTex.Release();
-		if(_ScaledPOTCameraCapture) _ScaledPOTCameraCapture.Release();
+		// The textures still held go back to the temporary pool; the fields are cleared so none is
+		// returned twice. Enabling again builds them anew from the next frame.
+		if(_RainTex) RenderTexture.ReleaseTemporary(_RainTex);
+		if(_LightingTex) RenderTexture.ReleaseTemporary(_LightingTex);
+		if(_ScaledPOTCameraCapture) RenderTexture.ReleaseTemporary(_ScaledPOTCameraCapture);
+		_RainTex = _LightingTex = _ScaledPOTCameraCapture = null;
 	}
 
 	// The materials Start made go with this component.

@@ -252,7 +252,7 @@ public class PresentationTests
         var capture = Shader.GetGlobalTexture("_CaptureTexScaled");
         Assert.Equal((captureWidth, captureHeight), (capture.width, capture.height));
         Assert.Equal(captureWidth, World.Find<DRAVOLINBloom>().fastBloomMaterial.GetTexture("_weatherTex").width);
-        Assert.Equal(8, World.Find<DRAVOLINBloom>()._LightingTex.width);
+        Assert.Equal(8, Shader.GetGlobalTexture("_LightingTex").width);
     }
 
     [Fact]
