@@ -176,6 +176,21 @@ public class MovementTests
         Is<SwingingMovement>();
         World.Run("1 Fire2", "30");
         Assert.True(Pos.y < 1f);
+
+        // Standing on a ledge in the pole's trigger, too high to grip: another body passing through the
+        // trigger leaves the player's offer, so dropping past the pole still catches it.
+        Load("Slopes", "1");
+        var ledge = Build.Box("Ledge", new Vector3(4, 2, 0), new Vector3(2, 1, 4));
+        World.Run("call Player ToDestination 4,2.6,0 0,90,0 true", "20");
+        var crate = Build.Add<Rigidbody>("Crate", null, new Vector3(4, 3.3f, 0));
+        crate.isKinematic = true;
+        crate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        World.Run("2");
+        crate.transform.position = new Vector3(10, 10, 0);
+        World.Run("2");
+        Object.Destroy(ledge.gameObject);
+        World.Run("40");
+        Is<SwingingMovement>();
     }
 
     [Fact]
