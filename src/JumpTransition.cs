@@ -163,8 +163,8 @@ public class JumpTransition : MonoBehaviour
                     // On a slope this adds or removes vertical force depending on whether the
                     // character runs into or away from the slope; e.g. x velocity 4 and normal x
                     // -0.5 add 1.
-                    float extraForceJumpOffScreen = -rigidbody.velocity.x * _groundSensor.groundNormal.x * 0.5f;
-                    force += extraForceJumpOffScreen;
+                    float extraForceJumpOffSlope = -rigidbody.velocity.x * _groundSensor.groundNormal.x * 0.5f;
+                    force += extraForceJumpOffSlope;
                 }
             }
 

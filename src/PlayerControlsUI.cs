@@ -14,11 +14,11 @@ public class PlayerControlsUI : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		// This is a ratio of 2 inches to the screen height, not inches. A 4 inch screen gives 0.5.
-		float screenHeightInches = _iPhone4Height / UIUtilities.screenHeightInches;
+		// The ratio of 2 inches to the screen height. A 4 inch screen gives 0.5.
+		float screenHeightRatio = _iPhone4Height / UIUtilities.screenHeightInches;
 
 		// With ratio 0.5 and blend 0.5 this gives Lerp 0.75, times 2, so a scale of 1.5.
-		directionalsParent.localScale *= Mathf.Lerp(screenHeightInches,1.0f,scaleWithScreenSize) * 2.0f;
-		buttonsParent.localScale *= Mathf.Lerp(screenHeightInches,1.0f,scaleWithScreenSize) * 2.0f;
+		directionalsParent.localScale *= Mathf.Lerp(screenHeightRatio,1.0f,scaleWithScreenSize) * 2.0f;
+		buttonsParent.localScale *= Mathf.Lerp(screenHeightRatio,1.0f,scaleWithScreenSize) * 2.0f;
 	}
 }

@@ -58,9 +58,9 @@ public class SprintingEffect : MonoBehaviour {
 
 		var rigidbody_ = gameObject.GetOrSpawnComponent<Rigidbody>();
 
-		var rotateDrivenBySpeed = _sprintingEffect.GetComponentsInChildren<RotateDrivenBySpeed>();
-		foreach (RotateDrivenBySpeed rotateDrivenBySpeed_ in rotateDrivenBySpeed)
-			rotateDrivenBySpeed_.targetRigidbody = rigidbody_;
+		var rotateDrivenBySpeeds = _sprintingEffect.GetComponentsInChildren<RotateDrivenBySpeed>();
+		foreach (RotateDrivenBySpeed rotateDrivenBySpeed in rotateDrivenBySpeeds)
+			rotateDrivenBySpeed.targetRigidbody = rigidbody_;
 
 		// The effect root is set as well when it holds its own RotateDrivenBySpeed besides those
 		// on its children.

@@ -118,10 +118,10 @@ public class TwoDPhysicsMotor_Ground : MonoBehaviour
             // Measures how far the collider's bottom sits from the sensed ground, less the
             // preload. The spring below pushes back toward stepUpHeight.
             float compression = transform.position.y + _motor.stepUpHeight + 0.1f - _groundSensor.groundPoint.y - _motor.springPreLoad;
-            float force2 = _motor.stepUpHeight - compression;
+            float springDisplacement = _motor.stepUpHeight - compression;
             // Capped at springForceMax so a deep compression cannot launch the character; the cap
             // bounds only the upward push.
-            var limitedForce = Mathf.Min(_motor.springForceMax, force2 * _motor.springForce);
+            var limitedForce = Mathf.Min(_motor.springForceMax, springDisplacement * _motor.springForce);
 
             _rigidbody.AddForce(0f, limitedForce, 0f, ForceMode.Force);
             _rigidbody.AddForce(0f, _motor.springDamping * -rigidbody.velocity.y, 0f, ForceMode.Force);

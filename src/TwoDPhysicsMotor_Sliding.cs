@@ -92,14 +92,14 @@ public class TwoDPhysicsMotor_Sliding : MonoBehaviour
         {
             // Same spring as ground movement but without the springForceMax cap.
             float compression = transform.position.y + _motor.stepUpHeight + 0.1f - _groundSensor.groundPoint.y - _motor.springPreLoad;
-            float force2 = _motor.stepUpHeight - compression;
+            float springDisplacement = _motor.stepUpHeight - compression;
 
-            rigidbody.AddForce(0f, force2 * _motor.springForce, 0f, ForceMode.Force);
+            rigidbody.AddForce(0f, springDisplacement * _motor.springForce, 0f, ForceMode.Force);
             rigidbody.AddForce(0f, _motor.springDamping * -rigidbody.velocity.y, 0f, ForceMode.Force);
 
             if (_groundSensor.affectedRigidbody)
             {
-                _groundSensor.affectedRigidbody.AddForceAtPosition(new Vector3(0f, force2 * -_motor.springForce, 0f), _groundSensor.groundPoint);
+                _groundSensor.affectedRigidbody.AddForceAtPosition(new Vector3(0f, springDisplacement * -_motor.springForce, 0f), _groundSensor.groundPoint);
                 _groundSensor.affectedRigidbody.AddForceAtPosition(new Vector3(0f, _motor.springDamping * rigidbody.velocity.y, 0f), _groundSensor.groundPoint);
             }
         }
