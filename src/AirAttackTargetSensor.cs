@@ -55,11 +55,11 @@ public class AirAttackTargetSensor : MonoBehaviour {
 
 		// The target list is captured once in Awake, so HandleDamage objects created later are
 		// never considered. The player's own HandleDamage components are excluded.
-		HandleDamage[]allOtherHandleDamage = GameObject.FindObjectsOfType<HandleDamage>();
+		HandleDamage[]allHandleDamage = GameObject.FindObjectsOfType<HandleDamage>();
 
 		HandleDamage []thisHandleDamage = GetComponentsInChildren<HandleDamage>();
 
-		foreach (HandleDamage hd1 in allOtherHandleDamage) {
+		foreach (HandleDamage hd1 in allHandleDamage) {
 			bool isThisHandleDamage = false;
 			foreach (HandleDamage hd2 in thisHandleDamage) {
 				if (hd1 == hd2) {
@@ -84,8 +84,7 @@ public class AirAttackTargetSensor : MonoBehaviour {
 	bool isInRange(Vector3 position) {
 		if (!_airAttackRegion.bounds.Contains(position)) {return false;}
 
-		var facingvector = _motor.facingVector;
-		var facingSign = Mathf.Sign(facingvector.x);
+		var facingSign = Mathf.Sign(_motor.facingVector.x);
 		// Front and back use different reaches; e.g. facing right, a target at x-2 is behind and
 		// needs backRange > 2.
 		var behind = (position.x - _transform.position.x) * facingSign < 0;
@@ -93,7 +92,6 @@ public class AirAttackTargetSensor : MonoBehaviour {
 		var rearRange = distance < _airAttackMovement.backRange;
 		var frontRange = distance < _airAttackMovement.frontRange;
 		// && binds tighter than ||, so this reads (rear && behind) || (front && !behind).
-		var isInRange = (rearRange && behind || frontRange && !behind);
-		return isInRange;
+		return (rearRange && behind || frontRange && !behind);
 	}
 }

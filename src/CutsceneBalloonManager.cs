@@ -71,9 +71,7 @@ public class CutsceneBalloonManager : MonoBehaviour
 	/// </summary>
 	public void MoveLastSpawnedBalloonOff( float duration )
 	{
-		CutsceneSpeechBalloon b = _speechBalloonsOnScreen.Pop();
-		
-		b.MoveOffScreen();
+		_speechBalloonsOnScreen.Pop().MoveOffScreen();
 	}
 	
 	IEnumerator DespawnBalloon( float duration )

@@ -320,7 +320,7 @@ public class DRAVOLINBloom : MonoBehaviour
 
 		// The x component is the screen width divided by (POT width / (divider/2)). For 1920 wide,
 		// divider 2: 1920 / (1024/1) = 1 after integer division.
-		fastBloomMaterial.SetVector ("_Parameter", new Vector4 ((float)(Screen.width / ( screenWidthCPOT / (qualityDivider/2))), intensityAlpha, threshhold, intensity));
+		fastBloomMaterial.SetVector ("_Parameter", new Vector4 (Screen.width / ( screenWidthCPOT / (qualityDivider/2)), intensityAlpha, threshhold, intensity));
 		
 		// The previous frame's capture is kept until now so Update can read it for lighting. It is
 		// replaced here.

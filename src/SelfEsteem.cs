@@ -253,9 +253,7 @@ public class SelfEsteem : MonoBehaviour
 		{
 			var speedAboveThreshold = Mathf.Abs(_playerRigidbody.velocity.x) > minimumRunSpeed;
 			// Being in the air counts as keeping up the sprint even below minimumRunSpeed.
-			var crouching = _isInAir;
-
-			if(!speedAboveThreshold && !crouching)
+			if(!speedAboveThreshold && !_isInAir)
 			{
 				_timeNotSprinting += Time.deltaTime;
 				if(_timeNotSprinting > timeUntilNotSprinting)
